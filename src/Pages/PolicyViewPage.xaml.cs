@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using TORDARIX.ViewModel;
 using TORDARIX.Model;
 using TORDARIX.Helpers;
-using TORDARIX.CustomRenderers;
 
 using MWX.XamForms.HtmlLabel;
 

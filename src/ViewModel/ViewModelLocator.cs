@@ -1,3 +1,4 @@
+using TORDARIX.Infrastructure;
 using TORDARIX.Infrastructure.Services;
 using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
@@ -17,7 +18,7 @@ namespace TORDARIX.ViewModel
         {
             // The provider must be set before any GetInstance call below, since every property
             // resolves through ServiceLocator.Current.
-            ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+            ServiceLocator.SetLocatorProvider(() => new SimpleIocServiceLocator(SimpleIoc.Default));
             // Each view model needs to be registered here before its property is read, or
             // resolution fails.
             SimpleIoc.Default.Register<MainViewModel>();
