@@ -120,14 +120,16 @@ namespace TORDARIX
 		{
 			public const string APIKey = "YOUR_FIREBASE_API_KEY";
 			/// <summary>
-			/// {0} takes the API key.
+			/// {0} takes the API key. Each URL may be set by the environment variable named beside it.
 			/// </summary>
-			public const string TokenRefreshUrl = "https://securetoken.googleapis.com/v1/token?key={0}";
-			public const string FirebaseUrl = "https://booking-db.example/";
+			public static string TokenRefreshUrl => Setting("TORDARIX_TOKEN_REFRESH_URL", "https://securetoken.googleapis.com/v1/token?key={0}");
+			public static string FirebaseUrl => Setting("TORDARIX_FIREBASE_URL", "https://booking-db.example/");
 			/// <summary>
 			/// {0} takes the issue id, {1} the sender id.
 			/// </summary>
-			public const string NotifyUrl = "https://booking-functions.example/CallSupportTeam?IssueId={0}&SenderId={1}";
+			public static string NotifyUrl => Setting("TORDARIX_NOTIFY_URL", "https://booking-functions.example/CallSupportTeam?IssueId={0}&SenderId={1}");
+
+			static string Setting(string name, string shipped) => System.Environment.GetEnvironmentVariable(name) ?? shipped;
 		}
 
 		public class DBCollection

@@ -17,8 +17,8 @@ namespace TORDARIX.Infrastructure.Services
     /// </summary>
     public class FirebaseService : IFirebaseService
     {
-        private const string FirebaseApiKey = "YOUR_FIREBASE_API_KEY";
-        private const string FirebaseBaseUrl = "https://booking-db.example/";
+        private static string FirebaseApiKey => AppConstants.Firebase.APIKey;
+        private static string FirebaseBaseUrl => AppConstants.Firebase.FirebaseUrl;
 
         /// <summary>
         /// Refresh the firebase authentication user token
@@ -34,7 +34,7 @@ namespace TORDARIX.Infrastructure.Services
                 var requestString = $"{{\"grant_type\": \"refresh_token\",\"refresh_token\":\"{currentToken}\"}}";
 
                 var response = await httpClient
-                    .PostAsync($"https://securetoken.googleapis.com/v1/token?key={FirebaseApiKey}",
+                    .PostAsync(AppConstants.Firebase.TokenRefreshUrl.Formatted(FirebaseApiKey),
                                new StringContent(requestString, Encoding.UTF8, "application/json"))
                     .ConfigureAwait(false);
 
@@ -353,7 +353,7 @@ namespace TORDARIX.Infrastructure.Services
             {
                 var httpClient = new HttpClient();
                 var response = await httpClient
-                    .GetAsync($"https://functions.example/CallSupportTeam?IssueId={notificationId}&SenderId={senderId}")
+                    .GetAsync(AppConstants.Firebase.NotifyUrl.Formatted(notificationId, senderId))
                     .ConfigureAwait(false);
                 
                 if (response.IsSuccessStatusCode)
