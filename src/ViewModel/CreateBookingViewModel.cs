@@ -101,8 +101,8 @@ namespace TORDARIX.ViewModel
 			if(DateTime.Now.Minute > 30)
 			{
 				StartTime = new TimeSpan(DateTime.Now.Hour, 30, 0);
-				// During the 23:00 hour this gives 24:00, a TimeSpan of one whole day.
-				EndTime = new TimeSpan(DateTime.Now.Hour + 1, 0, 0);
+				// During the 23:00 hour this wraps to 00:00, as a time picker holds less than a day.
+				EndTime = new TimeSpan((DateTime.Now.Hour + 1) % 24, 0, 0);
 			}
 
 			BookingDate = DateTime.Today;
