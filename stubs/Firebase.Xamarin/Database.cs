@@ -48,7 +48,9 @@ namespace Firebase.Xamarin.Database
             this.parameters = parameters;
         }
 
-        public FirebaseQuery Child(string name) => new FirebaseQuery(url + "/" + name, parameters);
+        /// <summary>A missing name has no path: it would address this node itself.</summary>
+        public FirebaseQuery Child(string name) =>
+            new FirebaseQuery(url + "/" + (name ?? throw new ArgumentNullException(nameof(name))), parameters);
 
         internal FirebaseQuery With(string name, string value) =>
             new FirebaseQuery(url, parameters.Concat(new[] { name + "=" + Uri.EscapeDataString(value) }).ToList());

@@ -53,12 +53,16 @@ namespace TORDARIX.Tests
         }
 
         [Fact]
-        public async Task GetUserReadsTheUsersRecord()
+        public async Task GetUserReadsTheUsersRecordAndNoOtherOne()
         {
             var user = await service.GetUser("uid-lee");
             Assert.Equal("Chen", user.LastName);
             Assert.True(user.IsSupportUser);
             Assert.Equal("device-lee-phone", user.Devices.First().Token);
+
+            var unknown = await service.GetUser("uid-bo");
+            Assert.Null(unknown.UID);
+            Assert.Empty(unknown.Devices);
         }
 
         [Fact]

@@ -83,6 +83,7 @@ namespace TORDARIX.Infrastructure.Services
                   .Child("Users")
                   .OrderByKey()
                   .StartAt(uid)
+                  .EndAt(uid)
                   .LimitToFirst(1)
                   .WithAuth(Settings.FirebaseToken);
 
