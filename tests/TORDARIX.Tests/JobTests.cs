@@ -68,6 +68,18 @@ namespace TORDARIX.Tests
             }
             Assert.Equal("=== Login ===", phone.Title);
             Assert.False(Settings.IsLoggedIn);
+
+            // Signed in, but this device can't be recorded on the user.
+            Environment.SetEnvironmentVariable("TORDARIX_FIREBASE_URL", Backend.ClosedAddress());
+            try
+            {
+                Assert.Contains("Unable to login at this moment, please try again", phone.SignIn().Screen);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TORDARIX_FIREBASE_URL", Backend.Url + "/");
+            }
+            Assert.Equal("=== Login ===", phone.Title);
         }
 
         [Fact]

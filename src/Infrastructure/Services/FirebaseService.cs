@@ -115,8 +115,8 @@ namespace TORDARIX.Infrastructure.Services
                 var firebase = new FirebaseClient(FirebaseBaseUrl);
 
                 // PutAsync writes the whole object to Users/{UID}, so any field left unset on user
-                // is overwritten there as well. A null user or a failed write is caught here, and
-                // the caller is not told.
+                // is overwritten there as well. A null user or a failed write is thrown on to the
+                // caller.
                 await firebase
                     .Child("Users")
                     .Child(user.UID)
@@ -125,6 +125,7 @@ namespace TORDARIX.Infrastructure.Services
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
