@@ -100,14 +100,15 @@ namespace TORDARIX.ViewModel
                              FirebaseUser user = await _firebaseService.GetUser ( Helpers.Settings.UserId );
 
                              // A device matches on the current token or the previous one. A
-                             // refreshed token therefore updates the existing entry's OS instead
-                             // of adding a second entry.
+                             // refreshed token therefore updates the existing entry's token and OS
+                             // instead of adding a second entry.
                              UserDevice userDevice = user.Devices.Where ( m => m.Token == Helpers.Settings.DeviceToken ||
                                         m.Token == Helpers.Settings.OldDeviceToken ).FirstOrDefault ();
 
                              if ( userDevice.IsNotNull () )
                              {
                                  userDevice.OS = Helpers.Settings.OS;
+                                 userDevice.Token = Helpers.Settings.DeviceToken;
                              }
                              else
                              {

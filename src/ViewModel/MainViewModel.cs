@@ -111,6 +111,7 @@ namespace TORDARIX.ViewModel
                 if (userdevice.IsNotNull())
                 {
                     userdevice.OS = Helpers.Settings.OS;
+                    userdevice.Token = Helpers.Settings.DeviceToken;
                 }
                 else if (Helpers.Settings.OS.IsNotNull() && Helpers.Settings.DeviceToken.IsNotNull())
                 {

@@ -32,7 +32,7 @@ namespace TORDARIX.Tests
         }
 
         [Fact]
-        public async Task SignInStoresTheSessionAndRecordsThisDeviceOnce()
+        public async Task SignInStoresTheSessionAndRecordsThisDeviceOnceUnderItsNewestToken()
         {
             using (var phone = new PhoneRun())
                 Assert.Contains("[1] <icon F0C0> Bookings", phone.SignIn("sam.okafor@tordarix.example", "sam-pass-2").Screen);
@@ -48,6 +48,19 @@ namespace TORDARIX.Tests
             var device = Assert.Single(user.Devices);
             Assert.Equal(Settings.DeviceToken, device.Token);
             Assert.Equal("PhoneHost", device.OS);
+
+            // The platform was given a new push token: at sign-in, and at a start while signed in.
+            Settings.OldDeviceToken = Settings.DeviceToken;
+            Settings.DeviceToken = "refreshed-at-sign-in";
+            Settings.IsLoggedIn = false;
+            using (var phone = new PhoneRun())
+                phone.SignIn("sam.okafor@tordarix.example", "sam-pass-2");
+            Assert.Equal("refreshed-at-sign-in", Assert.Single((await new FirebaseService().GetUser("uid-sam")).Devices).Token);
+            Settings.OldDeviceToken = Settings.DeviceToken;
+            Settings.DeviceToken = "refreshed-at-start";
+            using (var phone = new PhoneRun())
+                Assert.Equal("=== TORDARIX ===", phone.Title);
+            Assert.Equal("refreshed-at-start", Assert.Single((await new FirebaseService().GetUser("uid-sam")).Devices).Token);
         }
 
         [Fact]
