@@ -100,7 +100,7 @@ namespace TORDARIX.ViewModel
             FirebaseUser user = await _firebaseService.GetUser(Helpers.Settings.UserId);
 
             //Update OS and token
-            if (user.Devices.IsNotNull() && user.Devices.Count > 0)
+            if (user.Devices.IsNotNull())
             {
                 // This uses the same matching as sign-in, so an entry stored under the previous
                 // token still counts as this phone.
